@@ -1,0 +1,18 @@
+using System;
+using GALVATRA.Framework.Common.Components;
+
+namespace GALVATRA.Framework.Common.Utility
+{
+    public class GALVATRATemplates
+    {
+        public string SiteTemplates(string File)
+        {
+            string I = "";
+            I +=FileSystemObject.ReadFile(Tools.GetMapPath(File));
+            I += "<span style=\"display:none\">Published at " + DateTime.Now + ", Powered By " + BasicField.SystemVersion +
+                " (" + BasicField.DBOption +
+                ") www.portal.example</span>";
+            return I;
+        }
+    }
+}
