@@ -25,7 +25,7 @@ namespace GetCityIP
             HtmlSource = ybbtemplates.SiteTemplates("/templates/default.html");
             string ips="";
             // An empty or absent "ips" value means the caller's own address is looked up.
-            if (q("ips") != "") { ips = q("ips"); }
+            if (GetQuery("ips") != "") { ips = GetQuery("ips"); }
             if (ips == "")
             {
              IpLocation ipLocation = IPLocator.GetIpLocation(Tools.GetIPAddress());

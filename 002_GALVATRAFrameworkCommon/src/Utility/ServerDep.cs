@@ -7,7 +7,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 
-using Winson.Framework.Data;
 
 
 namespace GALVATRA.Framework.Common.Utility
