@@ -153,8 +153,8 @@ namespace GALVATRA.Tests
                 Assert.Equal(8, p.GetMaxID("id", "galvatra_counter", group1));
                 Assert.Equal(3, p.IDAdd("id", "galvatra_counter", null));
                 Assert.Equal(11, p.GetMaxID("id", "galvatra_counter"));
-                NameValueCollection both = new NameValueCollection { { "grp", "2" }, { "id", "10" } };
-                Assert.Equal(11, p.GetMaxID("id", "galvatra_counter", both));
+                NameValueCollection both = new NameValueCollection { { "grp", "1" }, { "id", "4" } };
+                Assert.Equal(5, p.GetMaxID("id", "galvatra_counter", both));
             });
         }
 
