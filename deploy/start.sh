@@ -4,6 +4,7 @@ set -e
 cd "$(dirname "$0")/.."
 dotnet build 001_GetCityIP/GetCityIP.csproj -nologo -v q
 pkill -f "fastcgi-mono-server4.*getcityip" || true
+while pgrep -f "fastcgi-mono-server4.*getcityip" >/dev/null; do sleep 0.2; done
 [ -f /tmp/getcityip-nginx.pid ] && nginx -c "$PWD/deploy/nginx.conf" -s stop 2>/dev/null || true
 MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$PWD/001_GetCityIP/src" /socket=tcp:127.0.0.1:9000 \
     /name=getcityip >/tmp/getcityip-fastcgi.log 2>&1 &

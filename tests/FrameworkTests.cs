@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Threading.Tasks;
 using System.Web;
 using GALVATRA.Framework.Common.Utility;
 using Winson.Framework.DBProviders;
@@ -79,12 +80,14 @@ namespace GALVATRA.Tests
             string output = Site.Run(p => { p.CheckSubmit(); sift = p.Response.Cookies["T_Sift"].Value; }, referer: "http://127.0.0.1/form.aspx");
             Assert.Equal("", output);
             Assert.Equal(Tools.GetHash("127.0.0.1127.0.0.1"), sift);
+            Assert.Equal("", Site.Run(p => p.CheckSubmit(), referer: "https://127.0.0.1/form.aspx"));
         }
 
         [Fact]
         public void CheckSubmitRefusesForeignRefererAndForgedSift()
         {
             Assert.StartsWith("禁止从外部提交数据！", Site.Run(p => p.CheckSubmit(), referer: "http://example.org/form.aspx"));
+            Assert.StartsWith("禁止从外部提交数据！", Site.Run(p => p.CheckSubmit()));
             Assert.Equal("·禁止发布垃圾信息", Site.Run(p => p.CheckSubmit(), referer: "http://127.0.0.1/", cookie: "T_Sift=forged"));
         }
 
@@ -119,7 +122,20 @@ namespace GALVATRA.Tests
                 Assert.NotEqual(GALVATRAPage.Encrypt("hello"), own);
                 Assert.Equal("hello", GALVATRAPage.Decrypt(own, "MyOwnKey"));
                 Assert.Equal("hello", new WEncrypt().Decrypt(new WEncrypt().Encrypt("hello")));
+                Assert.Equal(new byte[] { 1, 2, 3 }, new WEncrypt().Decrypt(new WEncrypt().Encrypt(new byte[] { 1, 2, 3 })));
             });
+        }
+
+        [Fact]
+        public void EncryptWithOwnKeysAtTheSameTime()
+        {
+            bool wrong = false;
+            Parallel.For(0, 20000, i =>
+            {
+                string key = i % 2 == 0 ? "FirstKey" : "OtherKey";
+                if (GALVATRAPage.Decrypt(GALVATRAPage.Encrypt("text" + i, key), key) != "text" + i) wrong = true;
+            });
+            Assert.False(wrong);
         }
 
         [Fact]
@@ -155,6 +171,8 @@ namespace GALVATRA.Tests
                 Assert.Equal(11, p.GetMaxID("id", "galvatra_counter"));
                 NameValueCollection both = new NameValueCollection { { "grp", "1" }, { "id", "4" } };
                 Assert.Equal(5, p.GetMaxID("id", "galvatra_counter", both));
+                DBManage.ExecuteNonQuery("drop table if exists galvatra_big; create table galvatra_big (id bigint); insert into galvatra_big values (7)", null);
+                Assert.Equal(8, p.GetMaxID("id", "galvatra_big"));
             });
         }
 
@@ -164,7 +182,7 @@ namespace GALVATRA.Tests
             long before = LogSize();
             Site.Run(p =>
             {
-                Assert.Equal(1, p.GetMaxID("id", "galvatra_missing"));
+                Assert.ThrowsAny<Exception>(() => p.GetMaxID("id", "galvatra_missing"));
                 Assert.Equal(0, p.IDAdd("id", "galvatra_missing", null));
                 Assert.Equal(0, p.IDCut("id", "galvatra_missing", 1, new NameValueCollection { { "grp", "1" } }));
             });
@@ -234,6 +252,8 @@ namespace GALVATRA.Tests
             Site.Run(p =>
             {
                 Assert.Equal("<table><tr><td></td><td></td><td></td></tr><tr><td></td><td></td><td></td></tr></table>", p.CreateTable(6, 3, 0));
+                Assert.Equal("<table><tr><td></td><td></td><td></td></tr><tr><td></td><td></td><td></td></tr><tr><td></td></tr></table>", p.CreateTable(7, 3, 0));
+                Assert.Equal("<table><tr><td></td><td></td></tr></table>", p.CreateTable(2, 3, 0));
                 Assert.Equal(" Class='red'", GALVATRAPage.LabelCss("red"));
                 Assert.Equal("", GALVATRAPage.LabelCss(""));
             });

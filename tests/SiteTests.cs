@@ -44,12 +44,13 @@ namespace GALVATRA.Tests
         {
             Assert.Equal("请输入正确的IP地址", Get("/Default.aspx?ips=abc"));
             Assert.Equal("请输入正确的IP地址", Get("/Default.aspx?ips=8.8.8.256"));
+            Assert.Equal("请输入正确的IP地址", Get("/Default.aspx?ips=nosuch.example.com"));
         }
 
         [Fact]
         public void MyIPPage()
         {
-            Assert.Equal("ip是：127.0.0.1<br />ip省略后是：127.0.0.1.***<br />地址是：本机地址 本地环回<br />ip+地址是：127.0.0.1  本机地址 本地环回<br />", Get("/GetIP/Default.aspx"));
+            Assert.Equal("ip是：127.0.0.1<br />ip省略后是：127.0.0.***<br />地址是：本机地址 本地环回<br />ip+地址是：127.0.0.1  本机地址 本地环回<br />", Get("/GetIP/Default.aspx"));
         }
 
         [Fact]
@@ -58,7 +59,7 @@ namespace GALVATRA.Tests
             Site.Run(p =>
             {
                 p.getip("114.114.114.114");
-                Assert.Equal("114.114.114.114.***", p.ip2);
+                Assert.Equal("114.114.114.***", p.ip2);
                 Assert.Equal("114.114.114.114  中国 江苏省南京市", p.ipaddress);
             });
             Assert.Equal("IP地址不正确！", Site.Run(p =>

@@ -40,11 +40,19 @@ namespace GetCityIP
             else
             {
              // Input matching one of the listed domain suffixes is resolved through DNS, and only
-             // the first address returned is kept for the lookup.
+             // the first address returned is kept for the lookup; a name that does not resolve is
+             // kept as typed and refused below.
              if (DataValidator.QuickValidate(ips, "(\\w+\\.(com.cn|net.cn|com|cn|net|org|mobi|tw|name|sh|com.tw|hk|travel|us|tm|in|vc|sc|mn|biz|info|org.cn|gov.cn|ac|io|com.hk|ws|cc|tv|bz|ag))", false))//判断是否为正确的域名
               {
-               IPHostEntry localhost = Dns.GetHostEntry(ips);
-               ips = localhost.AddressList.GetValue(0).ToString();
+               try
+               {
+                IPHostEntry localhost = Dns.GetHostEntry(ips);
+                ips = localhost.AddressList.GetValue(0).ToString();
+               }
+               catch (Exception)
+               {
+                // 无法解析的域名保留原值，下面按不正确的IP提示
+               }
               }
              // This check runs after resolution, so a resolved domain and a typed IP both reach
              // the location lookup here.

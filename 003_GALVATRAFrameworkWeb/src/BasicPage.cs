@@ -20,10 +20,10 @@ namespace GALVATRA.Framework.Web{
             }
             
             ip = ds;
-            // The indexing below needs at least four dot-separated parts, so fewer throws
+            // The indexing below needs at least three dot-separated parts, so fewer throws
             // IndexOutOfRangeException.
             aa = Tools.GetCF(ds, '.');
-            ip2 = aa[0] + "." + aa[1] + "." + aa[2] + "." + aa[3] + ".***";
+            ip2 = aa[0] + "." + aa[1] + "." + aa[2] + ".***";
             ipl = IPLocator.GetIpLocation(ds);
             address = ipl.Country + " " + ipl.City;
             

@@ -10,6 +10,7 @@ namespace GALVATRA.Framework.Common.Utility
 {
     public class GALVATRAPage:System.Web.UI.Page
     {
+        [ThreadStatic]
         private static WEncrypt _encrypt;
 
         #region Page Premessive
@@ -166,8 +167,8 @@ namespace GALVATRA.Framework.Common.Utility
         /// </remarks>
         public void CheckSubmit()
         {
-            if (Tools.Mid(Request.ServerVariables["HTTP_REFERER"].ToString(), 7,
-                    Request.ServerVariables["SERVER_NAME"].ToString().Length) !=Request.ServerVariables["SERVER_NAME"].ToString()) {
+            if (Request.UrlReferrer == null || string.Compare(Request.UrlReferrer.Host,
+                    Request.ServerVariables["SERVER_NAME"].ToString(), true) != 0) {
                 Tools.ErrView("禁止从外部提交数据！");
             }
             if (GetCookies("Sift").ToString() == "")
@@ -330,14 +331,14 @@ namespace GALVATRA.Framework.Common.Utility
                 obj = DBManage.ExecuteScalar(sSql, conditionValue);
                 if (obj != null && !string.IsNullOrEmpty(obj.ToString()))
                 {
-                    return ((int)obj) + 1;
+                    return Convert.ToInt32(obj) + 1;
                 }
                 return 1;
             }
             catch (Exception e)
             {
                 LogManage.OutputErrLog(e, conditionValue);
-                return 1;
+                throw;
             }
             finally
             {
@@ -501,11 +502,11 @@ namespace GALVATRA.Framework.Common.Utility
         {
             int pageNo = int.Parse(Tools.GetZS((Count / Row).ToString(), 0));
             int remainder = int.Parse(Tools.GetZS((Count / Row).ToString(), 1));
-            double prod = Count % (Row * pageNo);
+            double prod = Count % Row;
             string htmlCode = "";
             htmlCode += "<table>";
             string skinCode = "";
-            for (int i = 1; i < Count + 1; i++)
+            for (int i = 1; i < Count - prod + 1; i++)
             {
                 if (i % Row == 0)
                 {
@@ -520,6 +521,7 @@ namespace GALVATRA.Framework.Common.Utility
             }
             if (prod != 0)
             {
+                skinCode += "<tr>";
                 for (int s = 1; s < prod + 1; s++)
                 {
                     if (s == prod)

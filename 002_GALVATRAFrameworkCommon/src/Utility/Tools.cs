@@ -55,14 +55,6 @@ namespace GALVATRA.Framework.Common.Utility
             return text.Length > n ? text.Substring(0, n) : text;
         }
         /// <summary>
-        /// 从start(0开始)处取length个字符
-        /// </summary>
-        public static string Mid(string text, int start, int length)
-        {
-            if (start >= text.Length) return "";
-            return text.Substring(start, Math.Min(length, text.Length - start));
-        }
-        /// <summary>
         /// 取得字符串的MD5值(十六进制)
         /// </summary>
         public static string GetHash(string text)

@@ -132,7 +132,7 @@ namespace GALVATRA.Framework.Common.Utility
             byte[] plainTextBytes = new byte[plainBytes.Length];
             try
             {
-                encStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                Array.Resize(ref plainTextBytes, encStream.Read(plainTextBytes, 0, plainTextBytes.Length));
                 return plainTextBytes;
             }
             catch (Exception ex)
