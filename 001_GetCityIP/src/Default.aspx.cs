@@ -46,8 +46,8 @@ namespace GetCityIP
               {
                try
                {
-                IPHostEntry localhost = Dns.GetHostEntry(ips);
-                ips = localhost.AddressList.GetValue(0).ToString();
+                IPHostEntry hostEntry = Dns.GetHostEntry(ips);
+                ips = hostEntry.AddressList.GetValue(0).ToString();
                }
                catch (Exception)
                {

@@ -3,31 +3,31 @@ using GALVATRA.Framework.Common.Utility;
 
 namespace GALVATRA.Framework.Web{
     public class BasicPage:GALVATRAPage{
-        public void getip(string ds)
+        public void getip(string ipValue)
         {
        
-            String[] aa;
-            IpLocation ipl;
+            String[] parts;
+            IpLocation ipLocation;
             // Only an empty string falls back to the detected address; null is passed on unchanged
             // to the validator.
-            if (ds == "")
+            if (ipValue == "")
             { 
-                 ds = Tools.GetIPAddress();
+                 ipValue = Tools.GetIPAddress();
             }
-            if(!DataValidator.IsIPAddress(ds)==true)
+            if(!DataValidator.IsIPAddress(ipValue))
             {
                 Tools.ErrView("IP地址不正确！");
             }
             
-            ip = ds;
+            ip = ipValue;
             // The indexing below needs at least three dot-separated parts, so fewer throws
             // IndexOutOfRangeException.
-            aa = Tools.GetCF(ds, '.');
-            ip2 = aa[0] + "." + aa[1] + "." + aa[2] + ".***";
-            ipl = IPLocator.GetIpLocation(ds);
-            address = ipl.Country + " " + ipl.City;
+            parts = Tools.GetCF(ipValue, '.');
+            ip2 = parts[0] + "." + parts[1] + "." + parts[2] + ".***";
+            ipLocation = IPLocator.GetIpLocation(ipValue);
+            address = ipLocation.Country + " " + ipLocation.City;
             
-            ipaddress = ds + "  " + ipl.Country + " " + ipl.City;
+            ipaddress = ipValue + "  " + ipLocation.Country + " " + ipLocation.City;
         }
         /// <summary>
         /// Each getip call overwrites all four fields.
