@@ -24,7 +24,7 @@ namespace GALVATRA.Framework.Common.Utility
             if (Request.QueryString[s] == null)
                 return string.Empty;
             else
-                return Request.QueryString[s].ToString();
+                return Request.QueryString[s];
         }
         /// <summary>
         /// 获取表单数据
@@ -325,10 +325,9 @@ namespace GALVATRA.Framework.Common.Utility
         public int GetMaxID(string str, string tablename, NameValueCollection conditionValue)
         {
             string sSql = "select max(" + str + ") from " + tablename;
-            object obj = null;
             try
             {
-                obj = DBManage.ExecuteScalar(sSql, conditionValue);
+                object obj = DBManage.ExecuteScalar(sSql, conditionValue);
                 if (obj != null && !string.IsNullOrEmpty(obj.ToString()))
                 {
                     return Convert.ToInt32(obj) + 1;
@@ -391,16 +390,16 @@ namespace GALVATRA.Framework.Common.Utility
         /// <param name="str"></param>
         /// <param name="tablename"></param>
         /// <returns></returns>
-        public object IDAdd(string str,string tablename,int num,NameValueCollection conditinValue)
+        public object IDAdd(string str,string tablename,int num,NameValueCollection conditionValue)
         {
             string sSql = "update "+ tablename+" set "+ str+" =" + str + " + " + num ;
             try
             {
-                return DBManage.ExecuteNonQuery(sSql, conditinValue);
+                return DBManage.ExecuteNonQuery(sSql, conditionValue);
             }
             catch (Exception e)
             {
-                LogManage.OutputErrLog(e, conditinValue);
+                LogManage.OutputErrLog(e, conditionValue);
                 return 0;
             }
             finally
@@ -423,9 +422,9 @@ namespace GALVATRA.Framework.Common.Utility
         /// JSPlay
         /// </summary>
         /// <param name="id">0.FlashPlay 其他.SilverlightPlay</param>
-        /// <param name="url">播放器所在元素的ID</param>
+        /// <param name="elementId">播放器所在元素的ID</param>
         /// <returns></returns>
-        public string JSPlay(int id, string url, string videoUrl,string width, string height)
+        public string JSPlay(int id, string elementId, string videoUrl,string width, string height)
         {
             string rst = "";
             if (id == 0)
@@ -437,7 +436,7 @@ namespace GALVATRA.Framework.Common.Utility
                 rst += "s1.addParam('allowfullscreen','true');\r\n";
                 rst += "s1.addParam('allowscriptaccess','always');\r\n";
                 rst += "s1.addParam('flashvars','file=" + videoUrl + "');\r\n";
-                rst += "s1.write('" + url + "');\r\n";
+                rst += "s1.write('" + elementId + "');\r\n";
                 rst += "</script>\r\n";
             }
             else
@@ -446,7 +445,7 @@ namespace GALVATRA.Framework.Common.Utility
                 rst += "<script type=\"text/javascript\" src=\"/swf/silverlight.js\"></script>\r\n";
                 rst += "<script type=\"text/javascript\" src=\"/swf/player.js\"></script>\r\n";
                 rst += "<script type=\"text/javascript\">\r\n";
-                rst += "var elm = document.getElementById(\"" + url + "\");\r\n";
+                rst += "var elm = document.getElementById(\"" + elementId + "\");\r\n";
                 rst += "var src = '/swf/wmvplayer.xaml';\r\n";
                 rst += "var cfg = {\r\n";
                 rst += "file:'" + videoUrl + "',\r\n";
@@ -472,9 +471,9 @@ namespace GALVATRA.Framework.Common.Utility
 
             return SetLink(rscount, page, pagesize, Css, Name, Content, 0);
         }
-        public string SetLink(int rscount, int page, int pagesize, string Css, string Name, string Content,int lanaguage)
+        public string SetLink(int rscount, int page, int pagesize, string Css, string Name, string Content,int language)
         {
-            return SetLink(rscount, page, "pages", pagesize, Css, Name, Content, lanaguage);
+            return SetLink(rscount, page, "pages", pagesize, Css, Name, Content, language);
         }
         public string SetLink(int rscount,int page,string LinkUrl,int pagesize,string Css,string Name,string str,int language)
         {

@@ -7,12 +7,11 @@ namespace GALVATRA.Framework.Common.Utility
     {
         public string SiteTemplates(string File)
         {
-            string I = "";
-            I +=FileSystemObject.ReadFile(Tools.GetMapPath(File));
-            I += "<span style=\"display:none\">Published at " + DateTime.Now + ", Powered By " + BasicField.SystemVersion +
+            string html = FileSystemObject.ReadFile(Tools.GetMapPath(File));
+            html += "<span style=\"display:none\">Published at " + DateTime.Now + ", Powered By " + BasicField.SystemVersion +
                 " (" + BasicField.DBOption +
                 ") www.portal.example</span>";
-            return I;
+            return html;
         }
     }
 }

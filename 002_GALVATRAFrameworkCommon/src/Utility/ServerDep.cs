@@ -21,8 +21,7 @@ namespace GALVATRA.Framework.Common.Utility
         {
             // LOCAL_ADDR is the address this request arrived on, so a server with several
             // addresses can return different values per request.
-            string memAdd = HttpContext.Current.Request.ServerVariables["LOCAL_ADDR"];
-            return memAdd;
+            return HttpContext.Current.Request.ServerVariables["LOCAL_ADDR"];
         }
 
         /// <summary>

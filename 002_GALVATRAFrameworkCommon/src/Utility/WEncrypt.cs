@@ -15,13 +15,11 @@ namespace GALVATRA.Framework.Common.Utility
         private const int keySize = 128;
         private RC2CryptoServiceProvider rc2;
 
-        private string m_EncryptKey;
         public string EncryptKey
         {
             get
             {
-                m_EncryptKey = Tools.ReadWebConfig("Web.EncryptKey", "YOUR_KEY");
-                return m_EncryptKey;
+                return Tools.ReadWebConfig("Web.EncryptKey", "YOUR_KEY");
             }
         }
 
@@ -36,7 +34,7 @@ namespace GALVATRA.Framework.Common.Utility
             rc2.KeySize = keySize;
             //向量
             string iv = "YOUR__IV";
-            rc2.IV = Encoding.ASCII.GetBytes(iv.ToCharArray());
+            rc2.IV = Encoding.ASCII.GetBytes(iv);
             //密钥
             string strKey = null;
             if (EncryptKey.Length > 0)
@@ -51,7 +49,7 @@ namespace GALVATRA.Framework.Common.Utility
             {
                 strKey = strKey.Substring(0, 16);
             }
-            rc2.Key = Encoding.ASCII.GetBytes((strKey.ToCharArray()));
+            rc2.Key = Encoding.ASCII.GetBytes(strKey);
         }
 
         /// <summary>
@@ -76,7 +74,7 @@ namespace GALVATRA.Framework.Common.Utility
                 {
                     strNewV.Append(value.Substring(i, 1));
                 }
-                rc2.Key = Encoding.ASCII.GetBytes(strNewV.ToString().ToCharArray());
+                rc2.Key = Encoding.ASCII.GetBytes(strNewV.ToString());
             }
         }
         public string UseClass
@@ -118,21 +116,21 @@ namespace GALVATRA.Framework.Common.Utility
         /// <summary>
         /// 解密处理
         /// </summary>
-        /// <param name="plainBytes"></param>
+        /// <param name="cipherBytes"></param>
         /// <returns></returns>
-        public byte[] Decrypt(byte[] plainBytes)
+        public byte[] Decrypt(byte[] cipherBytes)
         {
-            if (plainBytes == null) return null;
+            if (cipherBytes == null) return null;
 
             ICryptoTransform decryptor = rc2.CreateDecryptor();
 
-            MemoryStream msDecrypt = new MemoryStream(plainBytes);
-            CryptoStream encStream = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
+            MemoryStream msDecrypt = new MemoryStream(cipherBytes);
+            CryptoStream decStream = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
 
-            byte[] plainTextBytes = new byte[plainBytes.Length];
+            byte[] plainTextBytes = new byte[cipherBytes.Length];
             try
             {
-                Array.Resize(ref plainTextBytes, encStream.Read(plainTextBytes, 0, plainTextBytes.Length));
+                Array.Resize(ref plainTextBytes, decStream.Read(plainTextBytes, 0, plainTextBytes.Length));
                 return plainTextBytes;
             }
             catch (Exception ex)
@@ -142,7 +140,7 @@ namespace GALVATRA.Framework.Common.Utility
             finally
             {
                 msDecrypt.Close();
-                encStream.Close();
+                decStream.Close();
             }
         }
 
@@ -156,10 +154,10 @@ namespace GALVATRA.Framework.Common.Utility
             if (text == null || text.Length == 0) return text;
             try
             {
-                byte[] aryEncrypt = Encoding.Default.GetBytes(text.ToCharArray());
-                byte[] ePlainBytes = Encrypt(aryEncrypt);
-                if (ePlainBytes == null) return null;
-                return Convert.ToBase64String(ePlainBytes);
+                byte[] aryEncrypt = Encoding.Default.GetBytes(text);
+                byte[] cipherBytes = Encrypt(aryEncrypt);
+                if (cipherBytes == null) return null;
+                return Convert.ToBase64String(cipherBytes);
             }
             catch (Exception ex)
             {
@@ -178,11 +176,10 @@ namespace GALVATRA.Framework.Common.Utility
             if (text == null || text.Length == 0) return text;
             try
             {
-                byte[] aryDencrypt = Convert.FromBase64String(text);
-                byte[] dPlainBytes = Decrypt(aryDencrypt);
+                byte[] aryDecrypt = Convert.FromBase64String(text);
+                byte[] dPlainBytes = Decrypt(aryDecrypt);
                 if (dPlainBytes == null) return null;
-                String temp = Encoding.Default.GetString(dPlainBytes);
-                return temp.TrimEnd('\0');
+                return Encoding.Default.GetString(dPlainBytes).TrimEnd('\0');
             }
             catch (Exception ex)
             {
